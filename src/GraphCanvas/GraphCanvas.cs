@@ -798,3 +798,40 @@ public class GraphCanvas
 public class GraphCanvasMarkerAttribute : Attribute
 {
 }
+
+public struct pixel
+{
+    public byte a;
+    public byte r;
+    public byte g;
+    public byte b;
+
+    public void dd()
+    {
+        a = 0;
+        r = 0;
+        g = 0;
+        b = 0;
+    }
+}
+
+public struct point
+{
+    public double x;
+    public double y;
+}
+
+/// <summary>
+/// Points indexed from 0; 33 places hold a 32-sided face with its closing copy of the first point.
+/// </summary>
+public class PointArray
+{
+    public point[] NullBasedArray = new point[33];
+
+    public PointArray Clone()
+    {
+        PointArray Result = new PointArray();
+        Result.NullBasedArray = (point[])NullBasedArray.Clone();
+        return Result;
+    }
+}

@@ -11,7 +11,7 @@ namespace NetCreater
         public int n;
         public int m;
         public int k;
-        public GraphCanvas.mas a = new GraphCanvas.mas();
+        public GraphCanvas.PointArray a = new GraphCanvas.PointArray();
     }
 
     public struct FaceEntry
@@ -143,7 +143,7 @@ namespace NetCreater
             }
         }
 
-        public static void poly(GraphCanvas.mas a, int n, Color cl)
+        public static void poly(GraphCanvas.PointArray a, int n, Color cl)
         {
             Point[] points;
             int i;
@@ -420,8 +420,6 @@ namespace NetCreater
                 ABC.Redraw();
             } while (!flag);
             s += ".Net";
-            // Sys.Delete uses 1-based positions, so this removes the first character of the name.
-            Sys.Delete(ref s, 1, 1);
             Sys.Assign(f, s);
             n = 1;
             // The list T1 is stored shifted by max_str, so entry i lives at T1[i + max_str]. Entry
@@ -496,17 +494,17 @@ namespace NetCreater
         public static void render_image()
         {
             int i, j;
-            Canvas.preparecanvas();
-            Canvas.clearcanvas();
             size = r_size;
             sspap();
             preparing_image();
             Canvas.sizeX = xmax + 20;
             Canvas.sizeY = ymax + 20;
+            Canvas.preparecanvas();
+            Canvas.clearcanvas();
             for (i = 1; i <= n; i++)
                 if (T[i].n == -1)
                 {
-                    Canvas.ay.outpoly(T[i].a.Clone(), 5, Canvas.argb(255, 200, 200, 200));
+                    Canvas.PolygonRasterizer.outpoly(T[i].a.Clone(), 5, Canvas.argb(255, 200, 200, 200));
                     for (j = 1; j <= 4; j++)
                     {
                         var a = T[i].a.NullBasedArray;
@@ -516,7 +514,7 @@ namespace NetCreater
             for (i = 1; i <= n; i++)
                 if ((T[i].n != 0) && (T[i].n != -1))
                 {
-                    Canvas.ay.outpoly(T[i].a.Clone(), T[i].n + 1, Canvas.argb(255, 255, 255, 255));
+                    Canvas.PolygonRasterizer.outpoly(T[i].a.Clone(), T[i].n + 1, Canvas.argb(255, 255, 255, 255));
                     for (j = 1; j <= T[i].n; j++)
                     {
                         var a = T[i].a.NullBasedArray;
@@ -678,6 +676,7 @@ namespace NetCreater
         [STAThread]
         public static void Main()
         {
+            GraphABC_implementation______.GraphABC_implementation______.InitializeModule();
             Sys.TextFileInit(ref f);
             Canvas.pensizeset(1.3);
             f_size = 8;
