@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Drawing.Drawing2D;
 using System.Threading;
 using System.Windows.Forms;
@@ -128,6 +129,7 @@ public class GraphABC
             Thread.Sleep(10);
         Invoke(() => Impl.MainGraphics = Graphics.FromHwnd(Impl.GraphControl.Handle));
         Impl.MainGraphics.SmoothingMode = SmoothingMode.AntiAlias;
+        PABCSystem.PABCSystem.CurrentIOSystem = new IOGraphABCSystem();
     }
 
     static void Invoke(MethodInvoker m)
@@ -298,5 +300,119 @@ public class GraphABC
     public static void SetFontSize(int size)
     {
         Impl._Font.NETFont = new Font(Impl._Font.NETFont.FontFamily, size);
+    }
+}
+
+/// <summary>
+/// The window console: writes draw text at the text cursor; reads take what was typed into the
+/// input line, which is shown, while MainThread waits suspended, whenever nothing is left.
+/// </summary>
+public class IOGraphABCSystem : PABCSystem.IOSystem
+{
+    static void WaitForLine()
+    {
+        while (Impl.readbuffer == "")
+        {
+            GraphABC.MainForm().Invoke(new SetPanelHiddenHandler(Impl.SetIOPanelVisible));
+            Impl.MainThread.Suspend();
+        }
+    }
+
+    public int peek()
+    {
+        WaitForLine();
+        return Impl.readbuffer[0];
+    }
+
+    public char read_symbol()
+    {
+        WaitForLine();
+        char c = Impl.readbuffer[0];
+        Impl.readbuffer = Impl.readbuffer.Substring(1);
+        return c;
+    }
+
+    void SkipBlanks()
+    {
+        while (char.IsWhiteSpace((char)peek()))
+            read_symbol();
+    }
+
+    /// <summary>
+    /// After blanks and line ends, the characters up to the next blank or line end.
+    /// </summary>
+    string Word()
+    {
+        SkipBlanks();
+        string s = "";
+        while (Impl.readbuffer != "" && !char.IsWhiteSpace(Impl.readbuffer[0]))
+            s += read_symbol();
+        return s;
+    }
+
+    public void read(ref int x) { x = int.Parse(Word()); }
+
+    public void read(ref double x) { x = double.Parse(Word(), CultureInfo.InvariantCulture); }
+
+    public void read(ref char x)
+    {
+        SkipBlanks();
+        x = read_symbol();
+    }
+
+    /// <summary>
+    /// After blanks and line ends, the rest of the line; the line end stays for readln.
+    /// </summary>
+    public void read(ref string x)
+    {
+        SkipBlanks();
+        int end = Impl.readbuffer.IndexOfAny(new[] { '\r', '\n' });
+        x = Impl.readbuffer.Substring(0, end);
+        Impl.readbuffer = Impl.readbuffer.Substring(end);
+    }
+
+    public void read(ref byte x) { x = byte.Parse(Word()); }
+
+    public void read(ref sbyte x) { x = sbyte.Parse(Word()); }
+
+    public void read(ref short x) { x = short.Parse(Word()); }
+
+    public void read(ref ushort x) { x = ushort.Parse(Word()); }
+
+    public void read(ref uint x) { x = uint.Parse(Word()); }
+
+    public void read(ref long x) { x = long.Parse(Word()); }
+
+    public void read(ref ulong x) { x = ulong.Parse(Word()); }
+
+    public void read(ref float x) { x = float.Parse(Word(), CultureInfo.InvariantCulture); }
+
+    public void read(ref bool x) { x = bool.Parse(Word()); }
+
+    /// <summary>
+    /// Drops what is left of the typed line, its line end included.
+    /// </summary>
+    public void readln()
+    {
+        while (read_symbol() != '\n')
+        {
+        }
+    }
+
+    public void write(object obj)
+    {
+        string s = obj.ToString();
+        GraphABC.TextOut(Impl.writecoords.X, Impl.writecoords.Y, s);
+        Impl.writecoords.X += GraphABC.TextWidth(s);
+    }
+
+    public unsafe void write(void* p)
+    {
+        write((IntPtr)p);
+    }
+
+    public void writeln()
+    {
+        Impl.NextLine();
     }
 }
