@@ -173,7 +173,6 @@ public class GraphABC
     /// </summary>
     public static void SetWindowSize(int w, int h)
     {
-        Invoke(() => Impl.ChangeFormClientSize(w, h));
         lock (Impl.GraphControl)
             if (w > Impl.__buffer.Width || h > Impl.__buffer.Height)
             {
@@ -185,6 +184,7 @@ public class GraphABC
                 Impl.__buffer = b;
                 Impl.OffscreenGraphics = g;
             }
+        Invoke(() => Impl.ChangeFormClientSize(w, h));
     }
 
     public static void SetWindowTitle(string s)

@@ -412,12 +412,11 @@ public class GraphCanvas
                     }
                 }
 
-                if (a != 0 || b != 0)
+                if (a != 0 || (b != 0 && brushfill))
                 {
                     cl1 = argb((int)((uint)(cl.a * a) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), cl.r, cl.g, cl.b);
                     cl2 = argb((int)((uint)(brushcolor.a * b) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), brushcolor.r, brushcolor.g, brushcolor.b);
-                    // With no stroke hits the fill colour is used whether or not brushfill is set;
-                    // the default brush alpha of 0 keeps it invisible.
+                    // With no stroke hits only the fill colour is drawn, which needs brushfill.
                     if (a == 0)
                     {
                         cl1 = cl2;

@@ -46,6 +46,7 @@ public class GraphABCTests
         Assert.Equal(new Size(700, 520), new Size(ABC.WindowWidth(), ABC.WindowHeight()));
         ABC.SetWindowTitle("Window test");
         Assert.Equal("Window test", ABC.MainForm().Text);
+        Thread.Sleep(300);
         ABC.ClearWindow();
         ABC.SetBrushColor(Color.Blue);
         ABC.Rectangle(600, 400, 690, 510);
