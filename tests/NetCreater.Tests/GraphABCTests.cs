@@ -21,12 +21,6 @@ public class GraphABCTests
         ABC.MainForm().Invoke(m);
     }
 
-    static Color Buffer(int x, int y)
-    {
-        lock (Impl.GraphControl)
-            return Color.FromArgb(Impl.__buffer.GetPixel(x, y).ToArgb());
-    }
-
     static Color Screen(int x, int y)
     {
         Point p = Point.Empty;
@@ -75,8 +69,8 @@ public class GraphABCTests
         ABC.TextOut(70, 40, "  ");
         ABC.SetBrushStyle(BrushStyleType.bsSolid);
         Color blue = Color.FromArgb(0, 0, 255), red = Color.FromArgb(255, 0, 0), white = Color.FromArgb(255, 255, 255);
-        Assert.Equal(new[] { red, blue, red, blue, blue }, new[] { Buffer(10, 20), Buffer(20, 20), Buffer(40, 20), Buffer(50, 20), Buffer(72, 14) });
-        Assert.Equal(new[] { red, white, red, white, white }, new[] { Buffer(10, 50), Buffer(20, 50), Buffer(40, 50), Buffer(50, 50), Buffer(72, 44) });
+        Assert.Equal(new[] { red, blue, red, blue, blue }, new[] { User.Pixel(10, 20), User.Pixel(20, 20), User.Pixel(40, 20), User.Pixel(50, 20), User.Pixel(72, 14) });
+        Assert.Equal(new[] { red, white, red, white, white }, new[] { User.Pixel(10, 50), User.Pixel(20, 50), User.Pixel(40, 50), User.Pixel(50, 50), User.Pixel(72, 44) });
     }
 
     [Fact]
@@ -170,9 +164,8 @@ public class GraphABCTests
         PABCSystem.PABCSystem.writeln();
         Assert.Equal(new Point(1, ABC.TextHeight("a")), Impl.writecoords);
         bool drawn = false;
-        lock (Impl.GraphControl)
-            for (int x = 1; x < Impl.writecoords.Y; x++)
-                drawn |= Impl.__buffer.GetPixel(x, x).ToArgb() != Color.White.ToArgb();
+        for (int x = 1; x < Impl.writecoords.Y; x++)
+            drawn |= User.Pixel(x, x) != Color.FromArgb(255, 255, 255);
         Assert.True(drawn);
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using Xunit;
 using ABC = GraphABC.GraphABC;
-using Impl = GraphABC_implementation______.GraphABC_implementation______;
 using Program = NetCreater.Program;
 using Sys = PABCSystem.PABCSystem;
 
@@ -14,12 +13,6 @@ public class NetCreaterTests
     const int Plus = 187, Minus = 189, NumPlus = 107, NumMinus = 109;
     static readonly Color Red = Color.FromArgb(255, 128, 128), Green = Color.FromArgb(128, 255, 128);
     static readonly Color Yellow = Color.FromArgb(255, 255, 190), Grey = Color.FromArgb(200, 200, 200);
-
-    static Color Pixel(int x, int y)
-    {
-        lock (Impl.GraphControl)
-            return Color.FromArgb(Impl.__buffer.GetPixel(x, y).ToArgb());
-    }
 
     /// <summary>
     /// The colour halfway from entry i's centre to its first corner, clear of its number.
@@ -34,7 +27,7 @@ public class NetCreaterTests
             x += pt[j].x / corners;
             y += pt[j].y / corners;
         }
-        return Pixel((int)((x + pt[0].x) / 2), (int)((y + pt[0].y) / 2));
+        return User.Pixel((int)((x + pt[0].x) / 2), (int)((y + pt[0].y) / 2));
     }
 
     static string Record(int i)
@@ -87,11 +80,11 @@ public class NetCreaterTests
         int x = Program.xmax + 22 + ABC.TextHeight(" ");
         int y = ABC.WindowHeight() / 2 - ABC.TextHeight(" ");
         int field = ABC.TextWidth("   ");
-        Assert.Equal(Red, Pixel(x + 4 + ABC.TextWidth("  3  1"), y + 3));
-        Assert.Equal(Red, Pixel(x + 1 + field, y + 3));
+        Assert.Equal(Red, User.Pixel(x + 4 + ABC.TextWidth("  3  1"), y + 3));
+        Assert.Equal(Red, User.Pixel(x + 1 + field, y + 3));
         User.Press(Right, Right);
         Assert.Equal(2, Program.px);
-        Assert.Equal(Color.FromArgb(0, 0, 0), Pixel(x + 1 + field, y + 3));
+        Assert.Equal(Color.FromArgb(0, 0, 0), User.Pixel(x + 1 + field, y + 3));
         User.Press(Left, Left);
         Assert.Equal(1, Program.px);
         User.Press(End, Down);

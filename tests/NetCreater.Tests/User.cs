@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -50,6 +51,15 @@ static class User
         Program.T1[51].n -= 1;
         Program.editText(187);
         ABC.OnKeyDown = Program.editText;
+    }
+
+    /// <summary>
+    /// The colour at (x, y) of the window's off-screen buffer.
+    /// </summary>
+    public static Color Pixel(int x, int y)
+    {
+        lock (Impl.GraphControl)
+            return Color.FromArgb(Impl.__buffer.GetPixel(x, y).ToArgb());
     }
 
     public static void Press(params int[] keys)
