@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using PABCSystem;
 using Canvas = GraphCanvas.GraphCanvas;
 using Impl = GraphABC_implementation______.GraphABC_implementation______;
@@ -40,9 +39,7 @@ public class Example
         Canvas.circleout(50, 50, 30);
         Canvas.brushcolorset(Canvas.argb(255, 0, 0, 255));
         Canvas.polyout(Canvas.polygon(150, 50, 30, 0, 5), 6);
-        // readcanvas reads from "D:/BMP/", a folder under the current one here.
-        Directory.CreateDirectory("D:/BMP");
-        Canvas.savecanvas("D:/BMP/picture");
+        Canvas.savecanvas("picture");
         Canvas.clearcanvas();
         Canvas.readcanvas("picture");
         var p = Canvas.win[50, 50];

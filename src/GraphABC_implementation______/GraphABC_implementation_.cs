@@ -65,8 +65,10 @@ public class GraphABC_implementation______
         Monitor.Enter(GraphControl);
         SmoothingMode mode = MainGraphics.SmoothingMode;
         Matrix transform = MainGraphics.Transform;
+        MainGraphics.Dispose();
         MainGraphics = Graphics.FromHwnd(GraphControl.Handle);
         MainGraphics.Transform = transform;
+        transform.Dispose();
         MainGraphics.SmoothingMode = mode;
         Monitor.Exit(GraphControl);
     }

@@ -256,7 +256,7 @@ public class GraphCanvas
         int y;
         pixel p = default;
         p.dd();
-        PABCSystem.PABCSystem.Assign(f, @"D:/BMP/" + s + ".bit");
+        PABCSystem.PABCSystem.Assign(f, s + ".bit");
         PABCSystem.PABCSystem.Reset(f);
         byte a = default;
         byte b = default;
@@ -416,12 +416,13 @@ public class GraphCanvas
                 {
                     cl1 = argb((int)((uint)(cl.a * a) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), cl.r, cl.g, cl.b);
                     cl2 = argb((int)((uint)(brushcolor.a * b) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), brushcolor.r, brushcolor.g, brushcolor.b);
-                    // With no stroke hits only the fill colour is drawn, which needs brushfill.
+                    // With no stroke hits only the fill colour is drawn, which needs brushfill. A fill
+                    // whose alpha is 0 here adds nothing, and addpixel cannot divide by it.
                     if (a == 0)
                     {
                         cl1 = cl2;
                     }
-                    else if (b != 0 && brushfill)
+                    else if (b != 0 && brushfill && cl2.a != 0)
                     {
                         cl1 = PixelBlender.addpixel(cl1, cl2);
                     }

@@ -518,8 +518,7 @@ namespace NetCreater
                     for (j = 1; j <= T[i].n; j++)
                     {
                         var a = T[i].a.NullBasedArray;
-                        // The start x is truncated for faces but not for tabs.
-                        Canvas.lineout(Sys.Trunc(a[j - 1].x), a[j - 1].y, a[j].x, a[j].y);
+                        Canvas.lineout(a[j - 1].x, a[j - 1].y, a[j].x, a[j].y);
                     }
                 }
             Canvas.savecanvas(s);

@@ -77,6 +77,11 @@ public class GraphCanvasTests
         Canvas.outcircle(70, 70, 20, 2, Canvas.argb(255, 0, 0, 0));
         Assert.Equal("255 255 0 0", At(70, 70));
         Assert.Equal(White, At(95, 95));
+        // A brush of alpha 0 under the stroke leaves the stroke as it is.
+        Canvas.brushcolorset(Canvas.argb(0, 255, 0, 0));
+        Canvas.outcircle(70, 30, 20, 2, Canvas.argb(255, 0, 0, 0));
+        Assert.Equal(At(30, 10), At(70, 10));
+        Assert.Equal(White, At(70, 30));
     }
 
     [Fact]
@@ -95,13 +100,12 @@ public class GraphCanvasTests
     public void SaveAndRead_KeepTheLayoutAndPixelsEvenFromALargerFile()
     {
         Environment.CurrentDirectory = User.Dir;
-        Directory.CreateDirectory("D:/BMP");
         Prepare(300, 2);
         Canvas.win[1, 1] = Canvas.argb(255, 255, 0, 0);
         Canvas.win[2, 1] = Canvas.argb(255, 0, 128, 0);
         Canvas.win[1, 2] = Canvas.argb(255, 0, 0, 7);
-        Canvas.savecanvas("D:/BMP/t");
-        byte[] bit = File.ReadAllBytes("D:/BMP/t.bit");
+        Canvas.savecanvas("t");
+        byte[] bit = File.ReadAllBytes("t.bit");
         Assert.Equal(new byte[] { 44, 1, 0, 0, 2, 0, 0, 0, 0, 0, 255, 0, 128, 0, 255, 255, 255 }, bit.Take(17));
         Assert.Equal(8 + 300 * 2 * 3, bit.Length);
         Assert.Equal(new byte[] { 7, 0, 0 }, bit.Skip(8 + 900).Take(3));
