@@ -181,6 +181,8 @@ public class GraphABC
                 g.Clear(Color.White);
                 g.DrawImage(Impl.__buffer, 0, 0, Impl.__buffer.Width, Impl.__buffer.Height);
                 g.SmoothingMode = Impl.OffscreenGraphics.SmoothingMode;
+                Impl.OffscreenGraphics.Dispose();
+                Impl.__buffer.Dispose();
                 Impl.__buffer = b;
                 Impl.OffscreenGraphics = g;
             }
