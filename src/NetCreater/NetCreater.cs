@@ -103,7 +103,7 @@ namespace NetCreater
             if (y2 == y1)
             {
                 if (x2 > x1) angle += Math.PI / 2;
-                else angle += 4.71238898038469;
+                else angle += 3 * Math.PI / 2;
             }
             // Circumradius, edge / (2 sin(pi/n)). An edge of 60 on a square gives 60 / (2 *
             // 0.7071), about 42.4.
@@ -114,15 +114,15 @@ namespace NetCreater
                 // vertices 2*PI/3 and 4*PI/3 away. Its two outer corners sit at half the radius,
                 // 117 degrees either side, which gives a trapezoid. Point 4 repeats point 0 to
                 // close the outline.
-                angle += 2.0943951023931953;
+                angle += 2 * Math.PI / 3;
                 py = pp * 0.5;
                 a1 = 117;
                 T[i].a.NullBasedArray[0].x = xx + py * Math.Cos(angle + a1 / 180 * Math.PI);
                 T[i].a.NullBasedArray[0].y = yy + py * Math.Sin(angle + a1 / 180 * Math.PI);
-                T[i].a.NullBasedArray[1].x = xx + pp * Math.Cos(angle + 2.0943951023931953);
-                T[i].a.NullBasedArray[1].y = yy + pp * Math.Sin(angle + 2.0943951023931953);
-                T[i].a.NullBasedArray[2].x = xx + pp * Math.Cos(angle + 4.1887902047863905);
-                T[i].a.NullBasedArray[2].y = yy + pp * Math.Sin(angle + 4.1887902047863905);
+                T[i].a.NullBasedArray[1].x = xx + pp * Math.Cos(angle + 2 * Math.PI / 3);
+                T[i].a.NullBasedArray[1].y = yy + pp * Math.Sin(angle + 2 * Math.PI / 3);
+                T[i].a.NullBasedArray[2].x = xx + pp * Math.Cos(angle + 4 * Math.PI / 3);
+                T[i].a.NullBasedArray[2].y = yy + pp * Math.Sin(angle + 4 * Math.PI / 3);
                 T[i].a.NullBasedArray[3].x = xx + py * Math.Cos(angle + (360 - a1) / 180 * Math.PI);
                 T[i].a.NullBasedArray[3].y = yy + py * Math.Sin(angle + (360 - a1) / 180 * Math.PI);
                 T[i].a.NullBasedArray[4].x = xx + py * Math.Cos(angle + a1 / 180 * Math.PI);
@@ -424,9 +424,9 @@ namespace NetCreater
             n = 1;
             // The list T1 is stored shifted by max_str, so entry i lives at T1[i + max_str]. Entry
             // 1 is the root: a triangle (n = 3) with no parent (m = -1) and no edge (k = 0).
-            T1[51].n = 3;  // первое значение + 50
-            T1[51].m = -1;
-            T1[51].k = 0;
+            T1[1 + max_str].n = 3;
+            T1[1 + max_str].m = -1;
+            T1[1 + max_str].k = 0;
             write_mas();
         }
 
@@ -694,7 +694,7 @@ namespace NetCreater
             // The side count is lowered by one here because editText(187) with px = 1 raises it
             // back. That call also builds the first layout, sizes the window and draws everything
             // through the normal key path.
-            T1[51].n -= 1;
+            T1[1 + max_str].n -= 1;
             editText(187);
             ABC.OnKeyDown = editText;
         }
