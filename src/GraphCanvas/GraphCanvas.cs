@@ -24,9 +24,6 @@ public class GraphCanvas
     public static byte Smoothing;
     public static int sizeX;
     public static int sizeY;
-    public static object[] ScratchArgs1;
-    public static object[] ScratchArgs2;
-    public static object[] ScratchArgs3;
 
     /// <summary>
     /// Returns the larger value truncated toward zero, so 3.9 gives 3 and -0.5 gives 0.
@@ -82,9 +79,6 @@ public class GraphCanvas
         return Result;
     }
 
-    public static object[] ScratchArgs4;
-    public static object[] ScratchArgs5;
-    public static object[] ScratchArgs6;
     /// <summary>
     /// Places n + 1 points on a circle of radius r around (cx, cy), starting at angle f. Point n +
     /// 1 repeats point 1, so edge walks over consecutive pairs close the shape. For n = 4 and f =
@@ -196,10 +190,6 @@ public class GraphCanvas
         return Result;
     }
 
-    public static object[] ScratchArgs7;
-    public static object[] ScratchArgs8;
-    public static object[] ScratchArgs9;
-    public static object[] ScratchArgs10;
     /// <summary>
     /// File layout: width as four bytes, low byte then high byte then two zeros; height the same
     /// way. Then rows 1..sizeY, each pixel written as B, G, R. For sizeX = 640 the header starts
@@ -214,18 +204,8 @@ public class GraphCanvas
         c.dd();
         PABCSystem.PABCSystem.Assign(f, s + ".bit");
         PABCSystem.PABCSystem.Rewrite(f);
-        System.Array.Resize<object>(ref ScratchArgs3, 4);
-        ScratchArgs3[0] = sizeX % 256;
-        ScratchArgs3[1] = sizeX / 256;
-        ScratchArgs3[2] = 0;
-        ScratchArgs3[3] = 0;
-        PABCSystem.PABCSystem.Write(f, ScratchArgs3);
-        System.Array.Resize<object>(ref ScratchArgs6, 4);
-        ScratchArgs6[0] = sizeY % 256;
-        ScratchArgs6[1] = sizeY / 256;
-        ScratchArgs6[2] = 0;
-        ScratchArgs6[3] = 0;
-        PABCSystem.PABCSystem.Write(f, ScratchArgs6);
+        PABCSystem.PABCSystem.Write(f, sizeX % 256, sizeX / 256, 0, 0);
+        PABCSystem.PABCSystem.Write(f, sizeY % 256, sizeY / 256, 0, 0);
         for (j = 1; j <= sizeY; j++)
         {
             for (i = 1; i <= sizeX; i++)
@@ -233,11 +213,7 @@ public class GraphCanvas
                 // Each pixel is blended over opaque white, so translucent pixels are saved as they
                 // look on white and no alpha is stored.
                 c = PixelBlender.addpixel(win[i, j], argb(255, 255, 255, 255));
-                System.Array.Resize<object>(ref ScratchArgs9, 3);
-                ScratchArgs9[0] = c.b;
-                ScratchArgs9[1] = c.g;
-                ScratchArgs9[2] = c.r;
-                PABCSystem.PABCSystem.Write(f, ScratchArgs9);
+                PABCSystem.PABCSystem.Write(f, c.b, c.g, c.r);
             }
         }
         PABCSystem.PABCSystem.Close(f);
