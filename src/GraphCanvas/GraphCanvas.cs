@@ -64,18 +64,14 @@ public class GraphCanvas
     public static string tostr(int n)
     {
         string Result = "";
-        var text = "";
-        PABCSystem.PABCSystem.Str(n, ref text);
-        Result = text;
+        PABCSystem.PABCSystem.Str(n, ref Result);
         return Result;
     }
 
     public static string tostr1(int n)
     {
         string Result = "";
-        var text = "";
-        PABCSystem.PABCSystem.Str(PABCSystem.PABCSystem.FormatValue(n, 3), ref text);
-        Result = text;
+        PABCSystem.PABCSystem.Str(PABCSystem.PABCSystem.FormatValue(n, 3), ref Result);
         return Result;
     }
 
@@ -86,25 +82,15 @@ public class GraphCanvas
     /// </summary>
     public static PointArray polygon(double cx, double cy, double r, double f, int n)
     {
-        PointArray Result = default;
-        if (Result is null)
-        {
-            Result = new PointArray();
-        }
         int i;
-        PointArray a = default;
-        if (a is null)
-        {
-            a = new PointArray();
-        }
+        PointArray a = new PointArray();
         int b = n + 1;
         for (i = 1; i <= b; i++)
         {
             a.NullBasedArray[i - 1].x = cx + r * PABCSystem.PABCSystem.Cos(f + Math.PI * 2 * i / n);
             a.NullBasedArray[i - 1].y = cy + r * PABCSystem.PABCSystem.Sin(f + Math.PI * 2 * i / n);
         }
-        Result = a.Clone();
-        return Result;
+        return a;
     }
 
     public static void pensizeset(double a)
@@ -138,8 +124,6 @@ public class GraphCanvas
     /// </summary>
     public static pixel argb(int a, int r, int g, int b)
     {
-        pixel Result = default;
-        Result.dd();
         pixel p = default;
         p.dd();
         if (a > 255)
@@ -186,8 +170,7 @@ public class GraphCanvas
         p.r = (byte)r;
         p.g = (byte)g;
         p.b = (byte)b;
-        Result = p;
-        return Result;
+        return p;
     }
 
     /// <summary>
@@ -369,8 +352,8 @@ public class GraphCanvas
                 {
                     for (k = 1; k <= Smoothing; k++)
                     {
-                        dx = c + (double)(j * 1) / (double)(Smoothing + 1);
-                        dy = i + (double)(k * 1) / (double)(Smoothing + 1);
+                        dx = c + (double)j / (Smoothing + 1);
+                        dy = i + (double)k / (Smoothing + 1);
                         mm = PABCSystem.PABCSystem.Sqr(x - dx);
                         nn = PABCSystem.PABCSystem.Sqr(y - dy);
                         if (mm + nn <= r1)
@@ -390,8 +373,8 @@ public class GraphCanvas
 
                 if (a != 0 || (b != 0 && brushfill))
                 {
-                    cl1 = argb((int)((uint)(cl.a * a) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), cl.r, cl.g, cl.b);
-                    cl2 = argb((int)((uint)(brushcolor.a * b) / PABCSystem.PABCSystem.Sqr((uint)Smoothing)), brushcolor.r, brushcolor.g, brushcolor.b);
+                    cl1 = argb((int)(cl.a * a / PABCSystem.PABCSystem.Sqr(Smoothing)), cl.r, cl.g, cl.b);
+                    cl2 = argb((int)(brushcolor.a * b / PABCSystem.PABCSystem.Sqr(Smoothing)), brushcolor.r, brushcolor.g, brushcolor.b);
                     // With no stroke hits only the fill colour is drawn, which needs brushfill. A fill
                     // whose alpha is 0 here adds nothing, and addpixel cannot divide by it.
                     if (a == 0)
@@ -474,12 +457,12 @@ public class GraphCanvas
                     {
                         for (j = 1; j <= GraphCanvas.Smoothing; j++)
                         {
-                            m = e + (double)(g * 1) / (double)(GraphCanvas.Smoothing + 1);
-                            n = f + (double)(j * 1) / (double)(GraphCanvas.Smoothing + 1);
+                            m = e + (double)g / (GraphCanvas.Smoothing + 1);
+                            n = f + (double)j / (GraphCanvas.Smoothing + 1);
                             i = i + LineCoverageCalculator.in_line(l, m, n);
                         }
                     }
-                    cl1.a = (byte)((uint)(l.Color.a * i) / PABCSystem.PABCSystem.Sqr((uint)GraphCanvas.Smoothing));
+                    cl1.a = (byte)(l.Color.a * i / PABCSystem.PABCSystem.Sqr(GraphCanvas.Smoothing));
                     GraphCanvas.pixelset(e, f, cl1);
                 }
             }
@@ -503,22 +486,21 @@ public class GraphCanvas
             /// </summary>
             public static byte in_line(LineRasterizer l, double x, double y)
             {
-                LineCoverageCalculator Self = new LineCoverageCalculator(l);
                 // The +1 moves the segment midpoint by half a pixel, matching samples that spread
                 // across the inside of each pixel cell.
-                x = x - (Self.LineOwner.x1 + Self.LineOwner.x2 + 1d) / 2;
-                y = y - (Self.LineOwner.y1 + Self.LineOwner.y2 + 1d) / 2;
+                x = x - (l.x1 + l.x2 + 1d) / 2;
+                y = y - (l.y1 + l.y2 + 1d) / 2;
                 byte Result;
                 double d1;
                 double d2;
                 // d1 is Length times the perpendicular distance from the line, so comparing it
                 // with Length times the half-width avoids a division.
-                d1 = PABCSystem.PABCSystem.Abs(Self.LineOwner.DeltaY * x - Self.LineOwner.DeltaX * y);
+                d1 = PABCSystem.PABCSystem.Abs(l.DeltaY * x - l.DeltaX * y);
                 // d2 is Length times the distance along the line from the midpoint, so d2 <=
                 // Length squared / 2 keeps the sample between the endpoints. Zero-length segments
                 // cover nothing.
-                d2 = PABCSystem.PABCSystem.Abs(Self.LineOwner.DeltaX * x + Self.LineOwner.DeltaY * y);
-                if (d1 <= Self.LineOwner.Length * Self.LineOwner.Thickness && d2 <= (PABCSystem.PABCSystem.Sqr(Self.LineOwner.DeltaX) + PABCSystem.PABCSystem.Sqr(Self.LineOwner.DeltaY)) / 2 && Self.LineOwner.Length != 0)
+                d2 = PABCSystem.PABCSystem.Abs(l.DeltaX * x + l.DeltaY * y);
+                if (d1 <= l.Length * l.Thickness && d2 <= (PABCSystem.PABCSystem.Sqr(l.DeltaX) + PABCSystem.PABCSystem.Sqr(l.DeltaY)) / 2 && l.Length != 0)
                 {
                     Result = 1;
                 }
@@ -555,16 +537,13 @@ public class GraphCanvas
             PixelBlender Self = new PixelBlender();
             Self.Foreground = cl1;
             Self.Background = cl2;
-            pixel Result = default;
-            Result.dd();
             pixel result = default;
             result.dd();
-            result.a = (byte)PABCSystem.PABCSystem.Max((uint)Self.Foreground.a, (uint)Self.Background.a);
+            result.a = PABCSystem.PABCSystem.Max(Self.Foreground.a, Self.Background.a);
             result.r = ChannelBlender.AddChannel(Self, Self.Foreground.r, Self.Background.r, Self.Foreground.a, Self.Background.a);
             result.g = ChannelBlender.AddChannel(Self, Self.Foreground.g, Self.Background.g, Self.Foreground.a, Self.Background.a);
             result.b = ChannelBlender.AddChannel(Self, Self.Foreground.b, Self.Background.b, Self.Foreground.a, Self.Background.a);
-            Result = result;
-            return Result;
+            return result;
         }
 
         public class ChannelBlender
@@ -586,8 +565,6 @@ public class GraphCanvas
             /// </summary>
             public static byte AddChannel(PixelBlender cl, byte r, byte r1, byte a, byte a1)
             {
-                ChannelBlender Self = new ChannelBlender(cl);
-                byte Result;
                 int temp = (r1 * (a1 - a) + r * a) / a1;
                 // When a exceeds a1 the result can leave 0..255. Red 0 at alpha 200 over red 255
                 // at alpha 100 gives -255, which is clamped to 0.
@@ -601,8 +578,7 @@ public class GraphCanvas
                     temp = 0;
                 }
 
-                Result = (byte)temp;
-                return Result;
+                return (byte)temp;
             }
         }
     }
@@ -650,7 +626,7 @@ public class GraphCanvas
             {
                 // Shoelace area term. The absolute value below makes the vertex direction
                 // irrelevant.
-                S = S + (d.Points.NullBasedArray[i1 + 1 - 1].x - d.Points.NullBasedArray[i1 - 1].x) * (d.Points.NullBasedArray[i1 + 1 - 1].y + d.Points.NullBasedArray[i1 - 1].y);
+                S = S + (d.Points.NullBasedArray[i1].x - d.Points.NullBasedArray[i1 - 1].x) * (d.Points.NullBasedArray[i1].y + d.Points.NullBasedArray[i1 - 1].y);
             }
             S = Math.Abs(S) / 2;
             cl1 = d.Color;
@@ -688,8 +664,8 @@ public class GraphCanvas
                     {
                         for (j = 1; j <= GraphCanvas.Smoothing; j++)
                         {
-                            px = a2 + (double)(i * 1) / (double)(GraphCanvas.Smoothing + 1);
-                            py = y + (double)(j * 1) / (double)(GraphCanvas.Smoothing + 1);
+                            px = a2 + (double)i / (GraphCanvas.Smoothing + 1);
+                            py = y + (double)j / (GraphCanvas.Smoothing + 1);
                             S1 = PolygonAreaCalculator.polyS(d, px, py, d.Points.Clone(), d.VertexCount);
                             // A sample is inside when the triangles from it to every edge add up
                             // to the polygon area. That holds for convex outlines; outside points
@@ -700,7 +676,7 @@ public class GraphCanvas
                             }
                         }
                     }
-                    cl1.a = (byte)((uint)(d.Color.a * count) / PABCSystem.PABCSystem.Sqr((uint)GraphCanvas.Smoothing));
+                    cl1.a = (byte)(d.Color.a * count / PABCSystem.PABCSystem.Sqr(GraphCanvas.Smoothing));
                     GraphCanvas.pixelset(a2, y, cl1);
                 }
             }
@@ -724,9 +700,7 @@ public class GraphCanvas
             /// </summary>
             public static double triangleS(PolygonRasterizer d, double x1, double y1, double x2, double y2, double x3, double y3)
             {
-                TriangleAreaCalculator Self = new TriangleAreaCalculator(d);
-                double Result = Math.Abs(((x1 - x3) * (y2 - y3) - (x2 - x3) * (y1 - y3)) / 2);
-                return Result;
+                return Math.Abs(((x1 - x3) * (y2 - y3) - (x2 - x3) * (y1 - y3)) / 2);
             }
         }
 
@@ -749,16 +723,13 @@ public class GraphCanvas
             /// </summary>
             public static double polyS(PolygonRasterizer d, double x, double y, PointArray a, int n)
             {
-                PolygonAreaCalculator Self = new PolygonAreaCalculator(d);
-                double Result;
                 double S = 0;
                 int i;
                 for (i = 1; i <= n - 1; i++)
                 {
-                    S = S + TriangleAreaCalculator.triangleS(Self.Owner, x, y, a.NullBasedArray[i - 1].x, a.NullBasedArray[i - 1].y, a.NullBasedArray[i + 1 - 1].x, a.NullBasedArray[i + 1 - 1].y);
+                    S = S + TriangleAreaCalculator.triangleS(d, x, y, a.NullBasedArray[i - 1].x, a.NullBasedArray[i - 1].y, a.NullBasedArray[i].x, a.NullBasedArray[i].y);
                 }
-                Result = S;
-                return Result;
+                return S;
             }
         }
     }
