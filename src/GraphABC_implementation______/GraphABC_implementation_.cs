@@ -88,13 +88,6 @@ public class GraphABC_implementation______
         GraphABC.GraphABC.MainForm().FormBorderStyle = st;
     }
 
-    public static object[] DrawArgsA;
-    public static object[] DrawArgsB;
-    public static object[] DrawArgsC;
-    public static object[] DrawArgsD;
-    public static object[] DrawArgsE;
-    public static object[] DrawArgsF;
-
     /// <summary>
     /// Application.Run blocks this thread until the form closes, so StartIsComplete must be set
     /// before the call.
