@@ -121,7 +121,7 @@ public class GraphABC
         Impl.TextFormat = new StringFormat(StringFormat.GenericTypographic);
         Impl.TextFormat.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
         Impl.NotLockDrawing = true;
-        Impl.MainFormThread = new Thread(Impl.InitForm0);
+        Impl.MainFormThread = new Thread(Impl.InitAndRunForm);
         Impl.MainFormThread.SetApartmentState(ApartmentState.STA);
         Impl.MainFormThread.Start();
         // The window takes calls once its handle belongs to the window's thread.

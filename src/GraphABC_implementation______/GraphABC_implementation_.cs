@@ -92,7 +92,7 @@ public class GraphABC_implementation______
     /// Application.Run blocks this thread until the form closes, so StartIsComplete must be set
     /// before the call.
     /// </summary>
-    public static void InitForm0()
+    public static void InitAndRunForm()
     {
         InitForm();
         StartIsComplete = true;

@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 /// <summary>
 /// An empty class that only carries the marker attribute for this module.
 /// </summary>
-[ImplementationMarkerAttribute2]
+[ImplementationMarker]
 public class GraphCanvas_implementation______
 {
     static GraphCanvas_implementation______()
@@ -18,6 +18,6 @@ public class GraphCanvas_implementation______
     }
 }
 
-public class ImplementationMarkerAttribute2 : Attribute
+public class ImplementationMarkerAttribute : Attribute
 {
 }
