@@ -315,7 +315,7 @@ public class IOGraphABCSystem : PABCSystem.IOSystem
     {
         while (Impl.readbuffer == "")
         {
-            GraphABC.MainForm().Invoke(new SetPanelHiddenHandler(Impl.SetIOPanelVisible));
+            GraphABC.MainForm().Invoke(new MethodInvoker(Impl.SetIOPanelVisible));
             Impl.MainThread.Suspend();
         }
     }
